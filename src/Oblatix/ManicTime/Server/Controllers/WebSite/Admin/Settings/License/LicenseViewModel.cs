@@ -1,0 +1,13 @@
+namespace Oblatix.ManicTime.Server.Controllers.WebSite.Admin.Settings.License;
+
+public class LicenseViewModel
+{
+    /// <summary>
+    /// LicenseName, LicenseKey and FreeUpgradeExpirationDate stay null when LicenseType is "trial".
+    /// </summary>
+    public string LicenseType { get; set; }
+    public string LicenseName { get; set; }
+    public string LicenseKey { get; set; }
+    public DateTime? FreeUpgradeExpirationDate { get; set; }
+    public int? Quantity { get; set; }
+}
