@@ -25,8 +25,8 @@ internal class LicenseResolver
 		if (user == null)
 		    return null;
 		if (user.Kind == LicenseKind.Evaluation)
-		    return LicenseSnapshot.Evaluation;
-		var lic = licensingServer.SearchLicense(user.Key, user.Value);
+		    return LicenseSnapshot.Default;
+		var lic = licensingServer.CheckLicense(user.Key, user.Value);
 		if (lic == null)
 			return null;
 		return new LicenseSnapshot(user, lic);

@@ -27,7 +27,7 @@ class LicenseSaver
 			// unchanged.
 			if (type.Kind == LicenseKind.Default)
 			{
-				if (licensingServer.SearchLicense(type.Key, type.Value) == null)
+				if (licensingServer.CheckLicense(type.Key, type.Value) == null)
 				{
 					throw new InvalidOperationException("License not found. Provide another license key");
 				}

@@ -31,7 +31,7 @@ internal record LicenseToken
     public string ToLicenseString()
     {
         if (Kind == LicenseKind.Evaluation)
-            return "English language pack license key";
+            return "Evaluation Mode";
         // A default token becomes "key - value" only when both parts are non-empty; any other case
         // yields an empty string.
         if (Kind == LicenseKind.Default && !string.IsNullOrEmpty(Key) && !string.IsNullOrEmpty(Value))

@@ -39,20 +39,20 @@ public class LicenseController : Controller
 
         // A default Kind means no key is stored, so trial is reported with only MaxCount as
         // Quantity.
-        if(licenseState.LicenseKeyInfo.Kind == default)
+        if(licenseState.Scope.Kind == default)
             return new LicenseViewModel
             {
                 LicenseType = "trial",
-                Quantity = licenseState.UpgradeInfo.MaxCount
+                Quantity = licenseState.Options.MaxCount
             };
 
         return new LicenseViewModel
         {
             LicenseType = "license",
-            LicenseName = licenseState.LicenseKeyInfo.Key,
-            LicenseKey = licenseState.LicenseKeyInfo.Value,
-            FreeUpgradeExpirationDate = licenseState.UpgradeInfo.SinceDate?.ToDateTime(TimeOnly.MinValue),
-            Quantity = licenseState.UpgradeInfo.MaxCount
+            LicenseName = licenseState.Scope.Key,
+            LicenseKey = licenseState.Scope.Value,
+            FreeUpgradeExpirationDate = licenseState.Options.SinceDate?.ToDateTime(TimeOnly.MinValue),
+            Quantity = licenseState.Options.MaxCount
         };
     }
 
@@ -66,7 +66,7 @@ public class LicenseController : Controller
             return LicenseCheckResult.Null;
 
         // Both inputs are trimmed so pasted spaces don't fail the check; null inputs stay null.
-        var response = this._licenseDataProvider.CheckLicenseKey(licenseName?.Trim(), licenseKey?.Trim());
+        var response = this._licenseDataProvider.CheckLicense(licenseName?.Trim(), licenseKey?.Trim());
         if(response == null)
             return LicenseCheckResult.InvalidLicenseKey;
         if(response.IsEnabled)

@@ -1,0 +1,1 @@
+internal record CharByteEntry<TChar, TValue>(TChar Char, TValue Value);
