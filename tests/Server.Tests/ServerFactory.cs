@@ -21,10 +21,13 @@ public sealed class ServerFactory : WebApplicationFactory<Program>
 
     public string SettingsFile => Path.Combine(Folder, "settings.json");
 
+    public string UsersFile => Path.Combine(Folder, "users.json");
+
     protected override void ConfigureWebHost(IWebHostBuilder builder) =>
         builder.ConfigureAppConfiguration(configuration => configuration.AddInMemoryCollection(new Dictionary<string, string?>
         {
             ["SettingsFile"] = SettingsFile,
+            ["UsersFile"] = UsersFile,
             ["SignIn:Operations"] = _operations,
         }));
 

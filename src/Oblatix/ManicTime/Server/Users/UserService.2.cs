@@ -14,6 +14,7 @@ using Oblatix.ManicTime.Server.WorkTime;
 using Oblatix.ManicTime.Server.WorkTime.CustomWorkTimeSettings;
 using Oblatix.ManicTime.Server.WorkTime.HoursPerDateRange;
 using Oblatix.ManicTime.Shared;
+using Oblatix.ManicTime.Shared.Timelines;
 using Oblatix.ManicTime.Shared.Users;
 using Microsoft.Extensions.Logging;
 using System.DirectoryServices;
@@ -26,6 +27,10 @@ namespace Oblatix.ManicTime.Server.Users;
 
 public partial class UserService : IUserService
 {
+    private readonly ILifetimeScope serviceScope;
+
+    private readonly TimeSpan transactionDuration = TransactionManager.DefaultTimeout;
+
     public IUserSource CreateUserSource(string username, string? displayName = null, string? password = null, string? token = null, string? cookieSecret = null, string? lockSecret = null, string? passwordResetSecret = null)
     {
         return new ManicTimeUser(username, displayName, password, token, cookieSecret, lockSecret, passwordResetSecret);
@@ -42,23 +47,15 @@ public partial class UserService : IUserService
             Id = ServerUser.UnknownUserId
         };
 
-        serverUser = await userRepository.SetActiveAsync(userSource, false, cancellationToken);
+        serverUser = await _userDatabase.SetActiveAsync(userSource, false, cancellationToken);
         return serverUser;
-    }
-
-    public async Task<ServerUser> ForgetPasswordAsync(ManicTimeUser manicTimeUser, CancellationToken cancellationToken)
-    {
-        ArgumentNullException.ThrowIfNull(manicTimeUser);
-
-        var result = await userRepository.ResetPasswordAsync(manicTimeUser, cancellationToken);
-        return result;
     }
 
     public async Task<ServerUser> ResetPasswordAsync(ManicTimeUser manicTimeUser, CancellationToken cancellationToken)
     {
         ArgumentNullException.ThrowIfNull(manicTimeUser);
 
-        var result = await userRepository.ResetPasswordAsync(manicTimeUser);
+        var result = await _userDatabase.ResetPasswordAsync(manicTimeUser);
         return result;
     }
 
@@ -66,7 +63,7 @@ public partial class UserService : IUserService
     {
         ArgumentNullException.ThrowIfNull(manicTimeUser);
 
-        var result = await userRepository.ResetPasswordHardAsync(manicTimeUser);
+        var result = await _userDatabase.ResetPasswordHardAsync(manicTimeUser);
         return result;
     }
 
@@ -82,7 +79,7 @@ public partial class UserService : IUserService
         // queried for them.
         if (user.Username.Contains(@"\") == false)
         {
-            logger.LogTrace("User {username} is not part of domain.", user.Username);
+            _logger.LogTrace("User {username} is not part of domain.", user.Username);
             return;
         }
 
@@ -113,18 +110,18 @@ public partial class UserService : IUserService
                             DisplayName = name
                         };
 
-                        await userRepository.UpdateDisplayNameAsync(user.Id, name, cancellationToken);
+                        await _userDatabase.UpdateDisplayNameAsync(user.Id, name, cancellationToken);
                     }
                 }
             }
             catch (Exception e)
             {
-                logger.LogError(e, "Error in getting username {username} from domain {domain}", username, domain);
+                _logger.LogError(e, "Error in getting username {username} from domain {domain}", username, domain);
             }
         }
         catch (Exception e)
         {
-            logger.LogError(e, "Error in getting domain {domain}", domain);
+            _logger.LogError(e, "Error in getting domain {domain}", domain);
         }
     }
 
@@ -156,13 +153,13 @@ public partial class UserService : IUserService
         }
         catch (Exception e)
         {
-            logger.LogError(e, "Error in deleting custom work time settings");
+            _logger.LogError(e, "Error in deleting custom work time settings");
         }
     }
 
     private async Task DeleteUserTimelinesAsync(int userId, CancellationToken cancellationToken)
     {
-        var timelineService = serviceScope.Resolve<ITimeLineService>();
+        var timelineService = serviceScope.Resolve<ITimelineService>();
 
         // Errors are logged and swallowed here for the same reason as the work-time settings
         // delete.
@@ -172,22 +169,12 @@ public partial class UserService : IUserService
         }
         catch (Exception e)
         {
-            logger.LogError(e, "Error in deleting user timelines");
+            _logger.LogError(e, "Error in deleting user timelines");
         }
     }
 
     public async Task ChangeUserEmailAsync(int userId, string email, CancellationToken cancellationToken)
     {
-        await userRepository.ChangeUserEmailAsync(userId, email, cancellationToken);
-    }
-
-    public async Task RemoveAllExpiredPasswordResetsAsync(CancellationToken cancellationToken)
-    {
-        await userRepository.RemoveAllExpiredPasswordResetsAsync(cancellationToken);
-    }
-
-    public async Task SetMailErrorAsync(int userId, string mailError, CancellationToken cancellationToken)
-    {
-        await userRepository.SetMailErrorAsync(userId, mailError, cancellationToken);
+        await _userDatabase.ChangeUserEmailAsync(userId, email, cancellationToken);
     }
 }

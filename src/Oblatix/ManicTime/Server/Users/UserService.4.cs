@@ -28,11 +28,11 @@ namespace Oblatix.ManicTime.Server.Users
 
         public async Task<bool> IsUserCountBelowLicenseLimitAsync(CancellationToken cancellationToken)
         {
-            LicenseSnapshot? licenseInfo = _licenseReader.GetLicenseInfo();
+            LicenseSnapshot? licenseInfo = _licenseReader.Resolve();
 
             var currentUsers = await _userDatabase.GetAsync(UserDatabaseQuery.All with { IncludeArchived = false }, cancellationToken).ConfigureAwait(false);
             // With no license info the limit is 1, so only the first active user fits.
-            return currentUsers.Length < (licenseInfo?.Options.MaximumUsers ?? 1);
+            return currentUsers.Length < (licenseInfo?.Options.MaxCount ?? 1);
         }
 
         public async Task<GetOrCreateUserResult> GetOrCreateUserAsync(IUserSource userSource, CancellationToken cancellationToken)

@@ -79,42 +79,5 @@ namespace Oblatix.ManicTime.Server.Users
             var dbUser1 = dbUser.Unlock(password, token, cookieSecret);
             return await _userDatabase.SaveAsync(dbUser1, cancellationToken).ConfigureAwait(false);
         }
-
-        public async Task UpdateNameFromActiveDirectoryAsync(ServerUser user, CancellationToken cancellationToken = default)
-        {
-            using var _ = Profiler.Task($"{nameof(UserService)}.UpdateNameFromActiveDirectory");
-
-            var authenticationService = _globalAppSettings.GetSnapshot().AuthenticationType();
-            // The user key serves as the Windows security id. Under any other authentication type
-            // nothing is looked up or changed.
-            var windowsUser = authenticationService == "Windows" ? _windowsUserFinder.FindBySecurityId(user.UserKey) : null;
-
-            if (windowsUser != null)
-            {
-                // The directory lookup is given 30 seconds.
-                var userDetails = await windowsUser.GetUserDetailsAsync(TimeSpan.FromSeconds(30), cancellationToken);
-
-                // When AD login is changed without changing the display name things will stop working.
-                // If activedirectoryname doesnt match stored value, we will update DB with new value.
-                // ReSharper disable once PossibleNullReferenceException
-                if ((userDetails?.Name == null || user.DisplayName == userDetails.Name) && user.Username == windowsUser.Username)
-                    return;
-
-                // When the directory returns no name, the stored display name is kept and only the
-                // username is refreshed.
-                await _userDatabase.SaveAsync(user.Update(windowsUser.Username, userDetails?.Name ?? user.DisplayName, user.UserKey), cancellationToken).ConfigureAwait(false);
-            }
-        }
-
-        public async Task UpdateNamesFromActiveDirectoryAsync(IEnumerable<ServerUser> users, CancellationToken cancellationToken = default)
-        {
-            using var _ = Profiler.Task($"{nameof(UserService)}.UpdateNamesFromActiveDirectory");
-
-            // Users are refreshed one at a time, and an exception stops the remaining ones.
-            foreach (var user in users)
-            {
-                await UpdateNameFromActiveDirectoryAsync(user, cancellationToken).ConfigureAwait(false);
-            }
-        }
     }
 }

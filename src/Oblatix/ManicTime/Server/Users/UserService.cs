@@ -27,7 +27,7 @@ using Microsoft.Extensions.Logging;
 
 namespace Oblatix.ManicTime.Server.Users
 {
-    public class UserService : IUserService
+    public partial class UserService : IUserService
     {
         private readonly IUserDatabase _userDatabase;
 
@@ -83,7 +83,8 @@ namespace Oblatix.ManicTime.Server.Users
             TenantScopeFactory tenantScopeFactory,
             IMultitenancySettings multitenancySettings,
             NotificationService notificationService,
-            IServiceProvider serviceProvider
+            IServiceProvider serviceProvider,
+            Autofac.ILifetimeScope serviceScope
             )
         {
             _userDatabase = userDatabase;
@@ -102,16 +103,12 @@ namespace Oblatix.ManicTime.Server.Users
             _multitenancySettings = multitenancySettings;
             _notificationService = notificationService;
             _licenseReader = serviceProvider.GetRequiredService<LicenseResolver>();
+            this.serviceScope = serviceScope;
         }
 
         public async Task DeleteAsync(int userId, CancellationToken cancellationToken)
         {
             await _userDatabase.DeleteAsync(userId, cancellationToken);
-        }
-
-        public async Task RemoveAllDeletedUserReferencesAsync(CancellationToken cancellationToken)
-        {
-            await _userDatabase.RemoveAllDeletedUserReferencesAsync(cancellationToken);
         }
 
         [SupportedOSPlatform("windows")]
@@ -206,57 +203,6 @@ namespace Oblatix.ManicTime.Server.Users
                 await _notificationService.CreateAdminNotificationAsync("Users have been successfully renamed", $"Renamed users: \n {renamed}", CancellationToken.None);
         }
 
-        public async Task<ServerUser[]> GetOrCreateUsersAsync(
-            IEnumerable<IUserSource> userSources,
-            CancellationToken cancellationToken)
-        {
-            // The sequence is enumerated once for Count and once per ElementAt. A lazily produced
-            // source is therefore re-run on each access. Results keep the input order.
-            var result = new ServerUser[userSources.Count()];
-
-            for(int i = 0; i < userSources.Count(); i++)
-            {
-                // Users are resolved one at a time, so two sources with the same login share the
-                // per-login lock without contending with each other.
-                result[i] = (await GetOrCreateUserAsync(userSources.ElementAt(i), cancellationToken)).User;
-            }
-
-            return result;
-        }
-        public async Task<GetOrCreateUserResult> GetOrCreateUserAsync(IUserSource userSource, CancellationToken cancellationToken)
-        {
-            var status = GetOrCreateUserStatus.ExistingUser;
-            var user = await _userDatabase.TryReadByLoginAsync(userSource.Login, cancellationToken);
-
-            if (user is null)
-            {
-                // The lock is keyed by login, so only concurrent creates of the same login wait on
-                // each other. The first read outside the lock keeps the common path for an
-                // existing user lock-free.
-                user = await _getOrCreateUserLock.LockAsync(userSource.Login, async _ =>
-                {
-                    // We have to check again, because the user could be created when we waited on the lock
-                    var userFromDatabase = await _userDatabase.TryReadByLoginAsync(userSource.Login, cancellationToken);
-                    if (userFromDatabase is not null)
-                    {
-                        return userFromDatabase;
-                    }
-
-                    var result = await CreateUserAsync(userSource, cancellationToken);
-                    // Status changes only when this call created the user. A caller that loses the
-                    // race gets ExistingUser for the same record.
-                    status = GetOrCreateUserStatus.NewUser;
-
-                    return result;
-                });
-            }
-
-            return new GetOrCreateUserResult(user, status);
-        }
-
-        public async Task<ServerUser> GetAsync(IUserSource userSource, CancellationToken cancellationToken)
-            => (await GetOrCreateUserAsync(userSource, cancellationToken)).User;
-
         public async Task<ServerUser> CreateUserAsync(IUserSource user, CancellationToken cancellationToken)
         {
             try
@@ -311,42 +257,6 @@ namespace Oblatix.ManicTime.Server.Users
                 await _notificationService.CreateAdminNotificationAsync("New user error", $"Error: \n {ex.Message}", CancellationToken.None);
                 throw new CommonException(CommonExceptionCode.FailedCreatingUser, ex);
             }
-        }
-
-        public async Task<ServerUser> UnlockUserAsync(IUserSource user, CancellationToken cancellationToken)
-        {
-            var serverUser = await _userDatabase.TryReadByLoginAsync(user.Login, cancellationToken);
-            // Lock and unlock never create a user. An unknown login is a UserNotFound error.
-            if (serverUser == null)
-            {
-                throw new WebException(WebExceptionCode.UserNotFound);
-            }
-
-            // Clearing the lock date alone would leave the failed-attempt count near its limit.
-            // Resetting it to zero gives the user a full set of attempts again.
-            serverUser.LockDate = null;
-            serverUser.FailedLoginAttempts = 0;
-            await _userDatabase.UpsertAsync(serverUser, cancellationToken);
-            _logger.LogInformation($"User {serverUser.Name} with login {serverUser.Login} has been successfully unlocked");
-
-            return serverUser;
-        }
-
-        public async Task<ServerUser> LockUserAsync(IUserSource user, CancellationToken cancellationToken)
-        {
-            var serverUser = await _userDatabase.TryReadByLoginAsync(user.Login, cancellationToken);
-            if (serverUser == null)
-            {
-                throw new WebException(WebExceptionCode.UserNotFound);
-            }
-
-            // Locking stamps the current UTC time and leaves FailedLoginAttempts untouched. Only
-            // UnlockUserAsync clears them.
-            serverUser.LockDate = DateTime.UtcNow;
-            await _userDatabase.UpsertAsync(serverUser, cancellationToken);
-            _logger.LogInformation($"User {serverUser.Name} with login {serverUser.Login} has been successfully locked");
-
-            return serverUser;
         }
     }
 }

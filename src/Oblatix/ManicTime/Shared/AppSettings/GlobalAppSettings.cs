@@ -18,6 +18,11 @@ public class GlobalAppSettings
         _snapshot = Read();
     }
 
+    /// <summary>
+    /// The "DomainUserFormat" setting; Allowed when unset.
+    /// </summary>
+    public DomainUserFormat DomainUserFormat => GetSnapshot().Get<DomainUserFormat>("DomainUserFormat");
+
     public IGlobalAppSettingsSnapshot GetSnapshot(string? tenantId = null, bool reload = false) =>
         GetSnapshotForGlobalScope(tenantId, reload);
 

@@ -1,0 +1,5 @@
+namespace Oblatix.ManicTime.Server.Security.ServerRoles;
+
+public class ServerRoleDatabase
+{
+}

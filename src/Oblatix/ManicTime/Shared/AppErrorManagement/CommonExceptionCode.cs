@@ -1,0 +1,7 @@
+namespace Oblatix.ManicTime.Shared.AppErrorManagement;
+
+public enum CommonExceptionCode
+{
+    UserIdCardNumberOrLoginNotUnique,
+    FailedCreatingUser
+}

@@ -1,0 +1,5 @@
+namespace Oblatix.ManicTime.Shared.Multitenancy;
+
+public class MultitenancySettings : IMultitenancySettings
+{
+}

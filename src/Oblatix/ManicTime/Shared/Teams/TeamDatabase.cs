@@ -1,0 +1,5 @@
+namespace Oblatix.ManicTime.Shared.Teams;
+
+public class TeamDatabase
+{
+}

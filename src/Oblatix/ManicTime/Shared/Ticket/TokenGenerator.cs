@@ -1,0 +1,5 @@
+namespace Oblatix.ManicTime.Shared.Ticket;
+
+public class TokenGenerator
+{
+}

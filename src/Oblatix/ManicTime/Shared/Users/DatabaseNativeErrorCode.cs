@@ -1,0 +1,6 @@
+namespace Oblatix.ManicTime.Shared.Users;
+
+public enum DatabaseNativeErrorCode
+{
+    UniqueConstraintViolation = 2627
+}

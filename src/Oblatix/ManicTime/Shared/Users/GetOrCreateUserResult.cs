@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Shared.Users;
+
+public record GetOrCreateUserResult(ServerUser ServerUser, bool Created);

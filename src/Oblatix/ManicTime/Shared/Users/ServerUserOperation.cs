@@ -1,0 +1,9 @@
+namespace Oblatix.ManicTime.Shared.Users;
+
+public enum ServerUserOperation
+{
+    Delete,
+    Archive,
+    Unarchive,
+    ResetPassword
+}
