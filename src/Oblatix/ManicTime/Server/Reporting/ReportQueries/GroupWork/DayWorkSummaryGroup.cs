@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Server.Reporting.ReportQueries.GroupWork;
+
+public record DayWorkSummaryGroup(string GroupId, string Name);

@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Shared.Intervals;
+
+public record TimeInterval(DateTime Start, DateTime End);

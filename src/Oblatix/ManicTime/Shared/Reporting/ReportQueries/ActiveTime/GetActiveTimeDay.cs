@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Shared.Reporting.ReportQueries.ActiveTime;
+
+public record GetActiveTimeDay(Date Day);
