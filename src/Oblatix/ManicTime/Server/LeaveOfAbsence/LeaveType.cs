@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Server.LeaveOfAbsence;
+
+public record LeaveType(string Name);

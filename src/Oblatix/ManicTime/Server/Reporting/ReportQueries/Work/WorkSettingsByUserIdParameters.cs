@@ -1,0 +1,6 @@
+namespace Oblatix.ManicTime.Server.Reporting.ReportQueries.Work;
+
+public record WorkSettingsByUserIdParameters(
+    int[] UserIds,
+    WorkSettings Default,
+    IReadOnlyDictionary<int, WorkSettings> CustomWorkSettings);

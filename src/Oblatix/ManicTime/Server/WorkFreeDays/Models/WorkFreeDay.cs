@@ -1,0 +1,3 @@
+namespace Oblatix.ManicTime.Server.WorkFreeDays.Models;
+
+public record WorkFreeDay(DateOnly Date);
