@@ -174,7 +174,9 @@ public class UserServiceTests
         using var server = new ServerFactory();
         var users = Users(server);
 
+#pragma warning disable CA1416 // the refusal off Windows is what is tested
         await Assert.ThrowsAsync<InvalidOperationException>(() => users.UpdateNamesFromActiveDirectoryAsync(new ServerUser[0], None));
         await Assert.ThrowsAsync<InvalidOperationException>(() => users.RenameDuplicateUsernamesAsync(None));
+#pragma warning restore CA1416
     }
 }
