@@ -29,11 +29,14 @@ public class UserServiceTests
 
         var ann = await users.CreateUserAsync(users.CreateUserSource("ann", "Ann Lee"), None);
         var repeated = await Assert.ThrowsAsync<CommonException>(() => users.CreateUserAsync(users.CreateUserSource("ann"), None));
+        var spaced = await Assert.ThrowsAsync<CommonException>(() => users.CreateUserAsync(users.CreateUserSource(" ann ", "Another Ann"), None));
         var blank = await Assert.ThrowsAsync<CommonException>(() => users.CreateUserAsync(users.CreateUserSource(" "), None));
 
         Assert.Equal("Ann Lee", (await users.GetAsync(users.CreateUserSource("ann"), None))!.Name);
         Assert.NotEqual(ServerUser.UnknownUserId, ann.Id);
         Assert.Equal(CommonExceptionCode.UserIdCardNumberOrLoginNotUnique, repeated.Code);
+        Assert.Equal(CommonExceptionCode.UserIdCardNumberOrLoginNotUnique, spaced.Code);
+        Assert.Null(await users.GetAsync(users.CreateUserSource(" ann "), None));
         Assert.Equal(CommonExceptionCode.FailedCreatingUser, blank.Code);
     }
 

@@ -8,7 +8,7 @@ namespace Oblatix.ManicTime.Server.Databases;
 
 /// <summary>
 /// The users, kept in one JSON file (UsersFile): read at start and written after each change, under
-/// one lock. A user's type and key are unique, compared ignoring case.
+/// one lock. A user's type and key, and a user's login, are unique, compared ignoring case.
 /// </summary>
 public class UserDatabase : IUserDatabase
 {
@@ -40,7 +40,7 @@ public class UserDatabase : IUserDatabase
     public Task<ServerUser> UpsertAndSetIdAsync(ServerUser user, CancellationToken cancellationToken) =>
         UnderLockAsync(() =>
         {
-            if (_users.Any(u => u.Id != user.Id && HasTypeAndKey(u, user.UserType, user.UserKey)))
+            if (_users.Any(u => u.Id != user.Id && (HasTypeAndKey(u, user.UserType, user.UserKey) || string.Equals(u.Login, user.Login, StringComparison.OrdinalIgnoreCase))))
                 throw new UniqueConstraintException($"A user {UserTypeAndKey.Format(user.UserType, user.UserKey)} already exists.");
             if (user.Id == ServerUser.UnknownUserId)
             {
