@@ -28,6 +28,17 @@ public class OvertimeAndActiveDaysTests
     }
 
     [Fact]
+    public void Overtime_CountsAGroupDayWithAMemberOffOnce()
+    {
+        // Ann works 8 h against 7.6 h; Bob is off that day but works 2 h.
+        var day = new[] { new GroupDayWorkSummary(new(8 * 3600), new(27360)), new GroupDayWorkSummary(new(2 * 3600), new(0)) };
+
+        var row = Assert.Single(OvertimeViewModel.CreateFromResult(new() { [new("1", "Team")] = new() { [new DateOnly(2026, 1, 5)] = day } }, false).Rows);
+
+        Assert.Equal("1 0 36000 8640 2", $"{row.WorkDays} {row.WorkFreeDays} {row.TotalWorkTime} {row.Overtime} {row.TotalDaysOver}");
+    }
+
+    [Fact]
     public void ActiveDaysGroup_ListsWorkingDaysWithoutWorkAsAbsent()
     {
         static DateTime Day(int day) => new(2026, 1, day);

@@ -40,11 +40,10 @@ public partial class UserService : IUserService
     {
         ArgumentNullException.ThrowIfNull(serverUser);
 
-        // The repository gets a copy whose Id is ServerUser.UnknownUserId. The caller's instance
-        // is left unchanged.
+        // The repository gets a copy with the user's own Id. The caller's instance is left unchanged.
         var userSource = serverUser with
         {
-            Id = ServerUser.UnknownUserId
+            Id = serverUser.Id
         };
 
         serverUser = await _userDatabase.SetActiveAsync(userSource, false, cancellationToken);

@@ -43,10 +43,10 @@ public class OvertimeViewModel
                         // A day counts as a working day when any entry on it expects time; a
                         // working day with no time logged still adds its expected time.
                         var weekDayWorkSummary = gtss.Where(kv => kv.Value.Any(c => c.ExpectedWorkTime > TimeSpanSeconds.Zero)).ToArray();
-                        // Free days need zero expected time and some time worked, so idle free
-                        // days never appear in the row.
+                        // Free days need zero expected time for every entry and some time worked, so
+                        // idle free days never appear in the row and no day is in both sets.
                         var weekendDayWorkSummary = gtss.Where(
-                                on => on.Value.Any(c => c.ExpectedWorkTime == TimeSpanSeconds.Zero && c.WorkTime > TimeSpanSeconds.Zero))
+                                on => on.Value.All(c => c.ExpectedWorkTime == TimeSpanSeconds.Zero) && on.Value.Any(c => c.WorkTime > TimeSpanSeconds.Zero))
                             .ToArray();
 
                         row.WorkDaysWorkTime = (int?)weekDayWorkSummary.Sum(
