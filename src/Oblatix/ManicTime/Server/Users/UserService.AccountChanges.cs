@@ -40,30 +40,21 @@ public partial class UserService : IUserService
     {
         ArgumentNullException.ThrowIfNull(serverUser);
 
-        // The repository gets a copy with the user's own Id. The caller's instance is left unchanged.
-        var userSource = serverUser with
-        {
-            Id = serverUser.Id
-        };
-
-        serverUser = await _userDatabase.SetActiveAsync(userSource, false, cancellationToken);
-        return serverUser;
+        return await _userDatabase.SetActiveAsync(serverUser, false, cancellationToken);
     }
 
     public async Task<ServerUser> ResetPasswordAsync(ManicTimeUser manicTimeUser, CancellationToken cancellationToken)
     {
         ArgumentNullException.ThrowIfNull(manicTimeUser);
 
-        var result = await _userDatabase.ResetPasswordAsync(manicTimeUser);
-        return result;
+        return await _userDatabase.ResetPasswordAsync(manicTimeUser);
     }
 
     public async Task<ServerUser> ResetPasswordHardAsync(ManicTimeUser manicTimeUser, CancellationToken cancellationToken)
     {
         ArgumentNullException.ThrowIfNull(manicTimeUser);
 
-        var result = await _userDatabase.ResetPasswordHardAsync(manicTimeUser);
-        return result;
+        return await _userDatabase.ResetPasswordHardAsync(manicTimeUser);
     }
 
     /// <summary>

@@ -13,9 +13,9 @@ public partial class UserService : IUserService
 		// The licence limit and sign-in type are read once and shared by every listed user, so all
 		// entries reflect the same snapshot.
 		var isUserCountBelowLicenseLimit = await IsUserCountBelowLicenseLimitAsync(cancellationToken).ConfigureAwait(false);
-		var usersOperatinBuilder = new UsersAllowedOperationsBuilder(new UserAllowedOperationsBuilder(authenticationType, currentUserId, isUserCountBelowLicenseLimit));
+		var usersOperationsBuilder = new UsersAllowedOperationsBuilder(new UserAllowedOperationsBuilder(authenticationType, currentUserId, isUserCountBelowLicenseLimit));
 		// ToDictionary throws if two listed users share a UserId.
-		return users.ToDictionary(a => a.UserId, usersOperatinBuilder.Get);
+		return users.ToDictionary(a => a.UserId, usersOperationsBuilder.Get);
 	}
 
 	public async Task<ServerUser?> GetAsync(IUserSource? userSource, CancellationToken cancellationToken)
@@ -23,8 +23,7 @@ public partial class UserService : IUserService
 		using var _ = Profiler.Task(nameof(UserService) + '.' + nameof(GetAsync));
 		// SingleOrDefault gives null when no user matches and throws if several share the type and
 		// key.
-		var user = (await _userDatabase.GetAsync(UserDatabaseQuery.All.WithUserTypeAndKey(userSource.UserType, userSource.UserKey), cancellationToken).ConfigureAwait(false)).SingleOrDefault();
-		return user;
+		return (await _userDatabase.GetAsync(UserDatabaseQuery.All.WithUserTypeAndKey(userSource.UserType, userSource.UserKey), cancellationToken).ConfigureAwait(false)).SingleOrDefault();
 	}
 
 	public async Task<ServerUser?> ForgetPasswordAsync(ManicTimeUser manicTimeUser, CancellationToken cancellationToken)
@@ -36,7 +35,6 @@ public partial class UserService : IUserService
 		if (serverUser == null || !string.IsNullOrEmpty(serverUser.LockSecret)) return null;
 		// Only the hash of the reset secret is stored.
 		var changedUser = serverUser.ForgetPassword(SecretHasher.Hash(manicTimeUser.PasswordResetSecret), manicTimeUser.PasswordResetDate.Value);
-		var saved = await _userDatabase.SaveAsync(changedUser, cancellationToken).ConfigureAwait(false);
-		return saved;
+		return await _userDatabase.SaveAsync(changedUser, cancellationToken).ConfigureAwait(false);
 	}
 }

@@ -32,9 +32,9 @@ public partial class UserService : IUserService
         if (existingUser == null)
             return null;
         // Only the hashed lock secret is stored.
-        var new_user = existingUser.Lock(SecretHasher.Hash(manicTimeUser.LockSecret));
-        await _userDatabase.SaveAsync(new_user, cancellationToken).ConfigureAwait(false);
-        return new_user;
+        var lockedUser = existingUser.Lock(SecretHasher.Hash(manicTimeUser.LockSecret));
+        await _userDatabase.SaveAsync(lockedUser, cancellationToken).ConfigureAwait(false);
+        return lockedUser;
     }
 
     public async Task RemoveAllDeletedUserReferencesAsync(CancellationToken cancellationToken)

@@ -76,8 +76,8 @@ namespace Oblatix.ManicTime.Server.Users
             var token = SecretHasher.ReadApplicationChecksum(mtUser.Token);
             var cookieSecret = SecretHasher.ReadApplicationChecksum(mtUser.CookieSecret);
 
-            var dbUser1 = dbUser.Unlock(password, token, cookieSecret);
-            return await _userDatabase.SaveAsync(dbUser1, cancellationToken).ConfigureAwait(false);
+            var unlockedUser = dbUser.Unlock(password, token, cookieSecret);
+            return await _userDatabase.SaveAsync(unlockedUser, cancellationToken).ConfigureAwait(false);
         }
     }
 }

@@ -121,7 +121,6 @@ namespace Oblatix.ManicTime.Server.Users
 
             // Only users with a directory login are checked. The rest are left unchanged.
             var usersWithAdNames = users.Where(u => u.AdName != null)
-                .Cast<ServerUser>()
                 .ToList();
 
             foreach (var user in usersWithAdNames)
