@@ -128,9 +128,8 @@ public record DayWorkSummary(
 
         return from
             .Through(to)
-            .Select(a =>
+            .Select(date =>
             {
-                var date = a;
                 // SingleOrDefault throws if the settings list the same work-free date twice.
                 var workFreeDate = workSettings.WorkFreeDays.SingleOrDefault(c => c.Date == date);
                 var leaveType = workSettings.Leaves.GetValueOrDefault(date);

@@ -24,12 +24,12 @@ public class OvertimeViewModel
         var rows = dayWorkSummaryMapWithUsernames.Select(
                 a =>
                 {
-                    var gtss = a.Value;
+                    var summariesByDate = a.Value;
                     var row = new OvertimeRowViewModel
                               {
                                   GroupId = a.Key.GroupId,
                                   GroupName = a.Key.Name,
-                                  GroupExpectedWorkTime = (int?)gtss.FirstOrDefault()
+                                  GroupExpectedWorkTime = (int?)summariesByDate.FirstOrDefault()
                                                                 .Value?.FirstOrDefault()?.ExpectedWorkTime,
                               };
 
@@ -38,49 +38,49 @@ public class OvertimeViewModel
                     {
                         return row;
                     }
-                    else if (gtss.Any())
+                    else if (summariesByDate.Any())
                     {
                         // A day counts as a working day when any entry on it expects time; a
                         // working day with no time logged still adds its expected time.
-                        var weekDayWorkSummary = gtss.Where(kv => kv.Value.Any(c => c.ExpectedWorkTime > TimeSpanSeconds.Zero)).ToArray();
+                        var workDaySummaries = summariesByDate.Where(kv => kv.Value.Any(c => c.ExpectedWorkTime > TimeSpanSeconds.Zero)).ToArray();
                         // Free days need zero expected time for every entry and some time worked, so
                         // idle free days never appear in the row and no day is in both sets.
-                        var weekendDayWorkSummary = gtss.Where(
-                                on => on.Value.All(c => c.ExpectedWorkTime == TimeSpanSeconds.Zero) && on.Value.Any(c => c.WorkTime > TimeSpanSeconds.Zero))
+                        var workFreeDaySummaries = summariesByDate.Where(
+                                kv => kv.Value.All(c => c.ExpectedWorkTime == TimeSpanSeconds.Zero) && kv.Value.Any(c => c.WorkTime > TimeSpanSeconds.Zero))
                             .ToArray();
 
-                        row.WorkDaysWorkTime = (int?)weekDayWorkSummary.Sum(
+                        row.WorkDaysWorkTime = (int?)workDaySummaries.Sum(
                             kv => kv.Value.Sum(c => c.WorkTime)
                         );
-                        row.ExpectedWorkTime = (int?)weekDayWorkSummary.Sum(
+                        row.ExpectedWorkTime = (int?)workDaySummaries.Sum(
                             kv => kv.Value.Sum(c => c.ExpectedWorkTime)
                         );
-                        row.WorkFreeDaysWorkTime = (int?)weekendDayWorkSummary.Sum(
-                            rt => rt.Value.Sum(c => c.WorkTime)
+                        row.WorkFreeDaysWorkTime = (int?)workFreeDaySummaries.Sum(
+                            kv => kv.Value.Sum(c => c.WorkTime)
                         );
-                        row.WorkDays = weekDayWorkSummary.Length;
+                        row.WorkDays = workDaySummaries.Length;
 
                         // Every hour on a free day is overtime, e.g. 40h worked against 38h
                         // expected plus 3h on a Saturday gives 5h.
                         row.Overtime = (row.WorkDaysWorkTime - row.ExpectedWorkTime) + row.WorkFreeDaysWorkTime;
 
-                        row.WorkFreeDays = weekendDayWorkSummary.Length;
+                        row.WorkFreeDays = workFreeDaySummaries.Length;
                         row.TotalWorkTime = row.WorkFreeDaysWorkTime + row.WorkDaysWorkTime;
-                        row.TotalWorkDays = weekDayWorkSummary.Sum(
-                            tm => tm.Value.Count(
+                        row.TotalWorkDays = workDaySummaries.Sum(
+                            kv => kv.Value.Count(
                                 c => c.WorkTime > TimeSpanSeconds.Zero
                             )
                         );
                         // Each worked free day is also counted as a day over.
-                        row.TotalDaysOver = weekDayWorkSummary.Sum(
-                                                   to => to.Value.Count(
+                        row.TotalDaysOver = workDaySummaries.Sum(
+                                                   kv => kv.Value.Count(
                                                        c => c.WorkTime > c.ExpectedWorkTime
                                                    )
                                                )
                                             + row.WorkFreeDays;
                         // Days exactly on the expected time count as neither over nor under.
-                        row.TotalDaysUnder = weekDayWorkSummary.Sum(
-                            wd => wd.Value.Count(
+                        row.TotalDaysUnder = workDaySummaries.Sum(
+                            kv => kv.Value.Count(
                                 c => c.WorkTime < c.ExpectedWorkTime
                             )
                         );
