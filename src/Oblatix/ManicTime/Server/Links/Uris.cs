@@ -125,12 +125,12 @@ namespace Oblatix.ManicTime.Server.Links
             return _urlHelper.GetAbsoluteUrl("/api/" + uri) + CreateParameters(parameters);
         }
 
-        private static string CreateParameters(string[] createParameters)
+        private static string CreateParameters(string[] parameterNames)
         {
             // Each name becomes "name={name}", so ("fromTime", "toTime") gives
             // "?fromTime={fromTime}&toTime={toTime}"; with no names nothing is appended.
-            return createParameters != null && createParameters.Any()
-                ? "?" + String.Join("&", createParameters.Select(i => string.Format("{0}={{{0}}}", i)).ToArray())
+            return parameterNames != null && parameterNames.Any()
+                ? "?" + String.Join("&", parameterNames.Select(name => string.Format("{0}={{{0}}}", name)).ToArray())
                 : string.Empty;
         }
     }
